@@ -338,6 +338,7 @@ namespace PrideVex.Bussiness
                 }
                 else
                 {
+                    _msg = errorCode + "!" + errorMessage;
                     LogHelper.Info("ALDARIO", "GetAccessToken", "GetAccessToken 1.3 err----" + errorMessage, "");
                     return accessToken;
                 }
@@ -384,6 +385,7 @@ namespace PrideVex.Bussiness
                 }
                 else
                 {
+                    _msg = errorCode + "!" + errorMessage;
                     LogHelper.Info("ALDARIO", "GetAccessToken", "GetAccessToken 1.3 err----" + errorMessage, "");
                     return accessToken;
                 }
