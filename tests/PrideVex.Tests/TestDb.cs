@@ -16,6 +16,7 @@ namespace PrideVex.Tests
         private static readonly Lazy<string> connection = new Lazy<string>(() =>
         {
             string cs = ConfigurationManager.ConnectionStrings["DB"].ConnectionString;
+            SqliteConnection.ClearAllPools();
             File.Delete(new SqliteConnectionStringBuilder(cs).DataSource);
             Exec(cs, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "POS_INTERFACE.sql")));
             return cs;
