@@ -334,6 +334,7 @@ namespace PrideVex.Bussiness
                 {
                     JToken token = body["body"];
                     accessToken = token["accessToken"].ToString();
+                    PosDBProc.SaveTokenForDB(appkey, accessToken, out _msg);
                     return accessToken;
                 }
                 else
@@ -626,6 +627,8 @@ namespace PrideVex.Bussiness
                 interfaceParam = new InterfaceParam() { Appkey = reqObj.AppKey, Appsecret = reqObj.Appsecret, Url = reqObj.Url, SKTNO = reqObj.Sktno };
             }
 
+            SortedDictionary<string, string> paramsMap = CommonUtils.GetPropertyValue(req);
+
             string accessToken = GetAccessToken(interfaceParam, out msg);
             if (string.IsNullOrEmpty(accessToken))
             {
@@ -634,7 +637,13 @@ namespace PrideVex.Bussiness
 
             string timestamp = GetTimeStamp();
             string rnd = Guid.NewGuid().ToString();
-            string querystring = "accessToken=" + accessToken + "&appKey=" + interfaceParam.Appkey + "&deviceId=" + interfaceParam.SKTNO + "&rnd=" + rnd + "&timestamp=" + timestamp;
+            paramsMap.Add("accessToken", accessToken);
+            paramsMap.Add("appKey", interfaceParam.Appkey);
+            paramsMap.Add("deviceId", interfaceParam.SKTNO);
+            paramsMap.Add("rnd", rnd);
+            paramsMap.Add("timestamp", timestamp);
+
+            string querystring = MakeRequestString(paramsMap);
             string sign = MD5Sign(querystring, interfaceParam.Appsecret, "utf-8");
             try
             {

@@ -14,8 +14,8 @@ namespace PrideVex.DBProc
 
         #region  接口信息获取及更新
         /// <summary>
-        /// Reads interface settings for one id and till number. A hit is cached for 240 under the
-        /// key "id&amp;sktno".
+        /// Reads interface settings for one id, store and till number. A hit is cached for 240 under
+        /// the key "id&amp;fdbh&amp;sktno".
         /// </summary>
         public static bool GetInterfaceParam(string id, string fdbh,string sktno, out InterfaceParam res, out string msg)
         {
@@ -27,9 +27,7 @@ namespace PrideVex.DBProc
             {
                 id = "16";
             }
-            // The cache key leaves out fdbh, so two stores with the same id and till number share
-            // one cached entry.
-            res = CacheProc.GetCache<InterfaceParam>("GetInterfaceParam", new string[] { id + "&" + sktno }); //缓存取数  
+            res = CacheProc.GetCache<InterfaceParam>("GetInterfaceParam", new string[] { id + "&" + fdbh + "&" + sktno }); //缓存取数  
             if (res != null)
             {
                 return true;
@@ -69,7 +67,7 @@ namespace PrideVex.DBProc
                     return false;
                 }
                 if (res != null)
-                    CacheProc.AddCache("GetInterfaceParam", 240, res, new string[] { id + "&" + sktno });//缓存jg存储 
+                    CacheProc.AddCache("GetInterfaceParam", 240, res, new string[] { id + "&" + fdbh + "&" + sktno });//缓存jg存储 
             }
             catch (Exception ex)
             {

@@ -57,8 +57,8 @@ namespace PrideVex.Proc
         }
 
         /// <summary>
-        /// Returns true with a null resObj and a null msgInfo, whatever the input. The local values
-        /// it sets up are never used.
+        /// Dispatches by TradeType to the shopping-card entries and answers in innerResp (ReturnCode
+        /// "0" and the data, or "-1" and the message, with an E2001 msgInfo on failure).
         /// </summary>
         public static bool Func_Proc(P_Innner_Request reqObj, out object resObj, out MsgInfo msgInfo)
         {
@@ -68,8 +68,32 @@ namespace PrideVex.Proc
             msgInfo = null;
 
             R_Innner_Resp innerResp = new R_Innner_Resp();
-
-            return true;
+            object data;
+            switch (reqObj.TradeType)
+            {
+                case CommonData.TRADETYPE_SALE:
+                    retFlag = Proc_GWKSale(reqObj, out data, out errCode);
+                    break;
+                case CommonData.TRADETYPE_REFUND:
+                    retFlag = Proc_GWKRefund(reqObj, out data, out errCode);
+                    break;
+                case CommonData.TRADETYPE_QUERY:
+                case CommonData.TRADETYPE_REFUNDQUERY:
+                    retFlag = Proc_GWKQuery(reqObj, out data, out errCode);
+                    break;
+                default:
+                    msgInfo = ErrorMsg.E2001("接口操作类型错误！");
+                    return false;
+            }
+            innerResp.ReturnCode = retFlag ? "0" : "-1";
+            innerResp.ReturnMsg = retFlag ? "成功" : errCode;
+            innerResp.Data = data;
+            resObj = innerResp;
+            if (!retFlag)
+            {
+                msgInfo = ErrorMsg.E2001(errCode);
+            }
+            return retFlag;
         }
 
         #region 外部接口

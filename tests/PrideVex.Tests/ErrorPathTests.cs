@@ -23,9 +23,6 @@ namespace PrideVex.Tests
             Assert.Equal("E2001", info.Code);
             Assert.Equal("入参转化失败！", info.Message);
 
-            Assert.False(PosProc.General("{\"TradeType\":\"\"}", out res, out info));
-            Assert.Equal("接口操作类型错误！", info.Message);
-
             Assert.False(PosProc.Proc_GWKInfo(TestPlatform.Request(null), out res, out msg));
             Assert.Equal("入参转化失败！", msg);
 

@@ -8,9 +8,10 @@ namespace PrideVex.Tests
     public class PosDBProcTests
     {
         [Fact]
-        public void GetInterfaceParam_PicksStoreRowThenFallsBackToAnyStoreAndTill()
+        public void GetInterfaceParam_PicksEachStoresRowThenFallsBackToAnyStoreAndTill()
         {
             TestDb.AddRow(21, "S1", "01", "http://store-s1");
+            TestDb.AddRow(21, "S2", "01", "http://store-s2");
             TestDb.AddRow(21, "-1", "-1", "http://any-store");
             InterfaceParam res;
             string msg;
@@ -18,8 +19,10 @@ namespace PrideVex.Tests
             Assert.True(PosDBProc.GetInterfaceParam("21", "S1", "01", out res, out msg));
             Assert.Equal("http://store-s1", res.Url);
             Assert.Equal("01", res.SKTNO);
+            Assert.True(PosDBProc.GetInterfaceParam("21", "S2", "01", out res, out msg));
+            Assert.Equal("http://store-s2", res.Url);
 
-            Assert.True(PosDBProc.GetInterfaceParam("21", "S2", "02", out res, out msg));
+            Assert.True(PosDBProc.GetInterfaceParam("21", "S9", "02", out res, out msg));
             Assert.Equal("http://any-store", res.Url);
 
             Assert.False(PosDBProc.GetInterfaceParam("22", "S1", "01", out res, out msg));

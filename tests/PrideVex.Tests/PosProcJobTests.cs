@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Text;
+using CommonService.PubData;
 using Newtonsoft.Json.Linq;
 using PrideVex.Bussiness;
 using PrideVex.Data;
@@ -70,6 +71,9 @@ namespace PrideVex.Tests
         {
             JToken list = Call(PosProc.Proc_CouponList, new { memberId = "M1001" });
             Assert.Equal(new[] { "CP0001", "CP0002", "CP0003" }, list.Select(c => (string)c["couponSn"]));
+
+            list = Call(PosProc.Proc_CouponList, new { memberId = "M1001", couponStatus = "1", couponTypeList = "T01,T09" });
+            Assert.Equal(new[] { "CP0001" }, list.Select(c => (string)c["couponSn"]));
         }
 
         [Fact]
@@ -120,12 +124,42 @@ namespace PrideVex.Tests
         }
 
         [Fact]
-        public void GetAccessToken_RegistersWithRow13()
+        public void General_DispatchesByTradeType()
+        {
+            object res;
+            MsgInfo info;
+            decimal before = (decimal)Call(PosProc.Proc_GWKInfo, new { cardNo = "GWK0001" })["balance"];
+            var sale = new { cardNo = "GWK0001", tradeAmount = "10.00", outTradeNo = "S1-01-0010" };
+            Assert.True(PosProc.General(TestPlatform.Request(sale, CommonData.TRADETYPE_SALE).ToString(), out res, out info));
+            R_Innner_Resp resp = (R_Innner_Resp)res;
+            Assert.Equal("0", resp.ReturnCode);
+            Assert.Equal(before - 10m, (decimal)Call(PosProc.Proc_GWKInfo, new { cardNo = "GWK0001" })["balance"]);
+
+            string tradeNo = (string)JToken.FromObject(resp.Data)["tradeNo"];
+            Assert.True(PosProc.General(TestPlatform.Request(new { tradeNo }, CommonData.TRADETYPE_QUERY).ToString(), out res, out info));
+            Assert.Equal("PAID", (string)JToken.FromObject(((R_Innner_Resp)res).Data)["status"]);
+
+            Assert.False(PosProc.General(TestPlatform.Request(new { tradeNo = "T-NONE" }, CommonData.TRADETYPE_REFUNDQUERY).ToString(), out res, out info));
+            Assert.Equal("-1", ((R_Innner_Resp)res).ReturnCode);
+            Assert.Equal("E2001", info.Code);
+            Assert.Equal("PUB-40001!交易不存在", info.Message);
+
+            Assert.False(PosProc.General(TestPlatform.Request(sale, "VOID").ToString(), out res, out info));
+            Assert.Equal("接口操作类型错误！", info.Message);
+            Assert.False(PosProc.General(TestPlatform.Request(sale, "").ToString(), out res, out info));
+            Assert.Equal("接口操作类型错误！", info.Message);
+        }
+
+        [Fact]
+        public void GetAccessToken_RegistersWithRow13_ThenHandsOutTheSavedToken()
         {
             TestDb.Exec("insert into POS_INTERFACE (ID,APPKEY,APPSECRET,URL) values (13,$p0,$p1,$p2)", TestPlatform.AppKey, TestPlatform.Secret, TestPlatform.Url);
             string msg;
             string token = PosBussiness.GetAccessToken(TestPlatform.AppKey, out msg);
             Assert.Matches("^[0-9a-f]{32}$", token);
+
+            Assert.Equal(token, TestDb.Exec("select VAL5 from POS_INTERFACE where ID=13 and APPKEY=$p0", TestPlatform.AppKey));
+            Assert.Equal(token, PosBussiness.GetAccessToken(TestPlatform.AppKey, out msg));
         }
 
         [Fact]
