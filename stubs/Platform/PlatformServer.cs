@@ -116,7 +116,6 @@ namespace Platform
                 throw new PlatformError("PUB-10003", "accessToken无效");
 
             JsonObject b = post ? JsonNode.Parse(new StreamReader(req.InputStream, Encoding.UTF8).ReadToEnd()) as JsonObject : null;
-            if (post && b == null) throw new PlatformError("PUB-10004", "请求体为空");
             if (post && Is(seg, "card/inquiry/info", out arg)) return CardInquiry(b);
             if (!post && Is(seg, "member/simple/info", out arg)) return MemberSimple(p);
             if (!post && Is(seg, "coupon/sn/*", out arg)) return CouponItem(Find("coupons", "sn", arg, "优惠券不存在"));
