@@ -183,7 +183,8 @@ namespace PrideVex.Tests
         {
             Assert.Equal("WECHAT", CommonData.GetChannelType(ChannelType.CT_WX));
             Assert.Equal("BANK", CommonData.GetChannelType(ChannelType.CT_BANK));
-            Assert.Equal("", CommonData.GetChannelType(ChannelType.CT_YLEWM));
+            Assert.Equal("YLEWM", CommonData.GetChannelType(ChannelType.CT_YLEWM));
+            Assert.Equal("", CommonData.GetChannelType(default(ChannelType)));
         }
     }
 }
