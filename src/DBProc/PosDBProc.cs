@@ -46,11 +46,12 @@ namespace PrideVex.DBProc
                     // filter is dropped entirely.
                     sb.Append(" AND (VAL2=:SKTNO OR VAL2=:SKTNO1)");
                 } 
+                // The store's own row comes before an all-stores row, then the till's own before an all-tills row.
+                sb.Append(" ORDER BY CASE WHEN FDBH=:FDBH THEN 0 ELSE 1 END, CASE WHEN VAL2=:SKTNO THEN 0 ELSE 1 END");
                 parms = new { ID = xclx, FDBH = fdbh, SKTNO = sktno, SKTNO1 = "-1" };
                 DataTable dt = CommonService.Utils.Db.DbHelper.SelectAll(sb.ToString(), parms);
                 
-                // Only the first matching row is used. If both a specific row and a -1 row match,
-                // the result depends on database order.
+                // Only the first matching row, the most specific one, is used.
                 if (dt != null && dt.Rows.Count > 0)
                 {
                     res = new InterfaceParam();

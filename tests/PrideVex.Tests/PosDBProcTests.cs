@@ -25,6 +25,14 @@ namespace PrideVex.Tests
             Assert.True(PosDBProc.GetInterfaceParam("21", "S9", "02", out res, out msg));
             Assert.Equal("http://any-store", res.Url);
 
+            TestDb.AddRow(23, "-1", "-1", "http://any-store");
+            TestDb.AddRow(23, "S1", "-1", "http://store-s1");
+            TestDb.AddRow(23, "S1", "01", "http://store-s1-till-01");
+            Assert.True(PosDBProc.GetInterfaceParam("23", "S1", "02", out res, out msg));
+            Assert.Equal("http://store-s1", res.Url);
+            Assert.True(PosDBProc.GetInterfaceParam("23", "S1", "01", out res, out msg));
+            Assert.Equal("http://store-s1-till-01", res.Url);
+
             Assert.False(PosDBProc.GetInterfaceParam("22", "S1", "01", out res, out msg));
             Assert.Equal("此接口参数未定义", msg);
         }
