@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using CommonService.Utils.Common;
 using System.Net;
+using System.Net.Http;
 using System.IO;
 using PrideVex.Data;
 using System.Security.Cryptography;
@@ -113,7 +114,9 @@ namespace PrideVex.Bussiness
 
                 return true;
             }
-            catch (WebException ex1)
+            // Sent again only when no connection was made: after a timeout or a lost answer the platform may
+            // already have taken the sale, refund or write-back.
+            catch (WebException ex1) when ((ex1.InnerException as HttpRequestException)?.HttpRequestError == HttpRequestError.ConnectionError)
             {
 
                 try
@@ -273,7 +276,7 @@ namespace PrideVex.Bussiness
 
             //去掉最后一个字符“&”  
             int remove = strBuilder.Length;
-            strBuilder.Remove(remove - 1, 1);
+            if (remove > 0) strBuilder.Remove(remove - 1, 1);
 
             return strBuilder.ToString();
         }

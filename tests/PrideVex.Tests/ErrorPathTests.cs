@@ -1,5 +1,7 @@
 using System.Net;
+using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using CommonService.PubData;
 using Newtonsoft.Json.Linq;
@@ -81,6 +83,40 @@ namespace PrideVex.Tests
             Assert.False(PosProc.Proc_CardInquiryInfo(req, out res, out msg));
             Assert.Equal("返回参数Body解析失败！", msg);
             listener.Stop();
+        }
+
+        [Fact]
+        public void SaleWhoseAnswerIsLost_IsNotSentAgain()
+        {
+            TcpListener server = new TcpListener(IPAddress.Loopback, 0);
+            server.Start();
+            int sales = 0;
+            Task.Run(() =>
+            {
+                while (true)
+                {
+                    using (Socket s = server.AcceptSocket())
+                    {
+                        byte[] buf = new byte[8192];
+                        string head = "";
+                        while (!head.Contains("\r\n\r\n")) head += Encoding.UTF8.GetString(buf, 0, s.Receive(buf));
+                        if (!head.Contains("/register"))
+                        {
+                            Interlocked.Increment(ref sales); // the platform takes the sale, then the line drops before it answers
+                            continue;
+                        }
+                        string body = "{\"errorCode\":\"PUB-00000\",\"errorMessage\":\"\",\"body\":{\"accessToken\":\"t1\"}}";
+                        s.Send(Encoding.UTF8.GetBytes("HTTP/1.1 200 OK\r\nConnection: close\r\nContent-Length: " + body.Length + "\r\n\r\n" + body));
+                    }
+                }
+            });
+            JObject req = TestPlatform.Request(new { cardNo = "GWK0001", tradeAmount = "10.00", outTradeNo = "S1-01-0020" });
+            req["Url"] = "http://127.0.0.1:" + ((IPEndPoint)server.LocalEndpoint).Port;
+            object res;
+            string msg;
+            Assert.False(PosProc.Proc_GWKSale(req, out res, out msg));
+            Assert.Equal(1, sales);
+            server.Stop();
         }
     }
 }
