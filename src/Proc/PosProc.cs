@@ -44,9 +44,9 @@ namespace PrideVex.Proc
             }
 
             //接口操作类型
-            string TradeType = reqData.TradeType;
-            // An empty TradeType is rejected before dispatch, so Func_Proc never sees a null or
-            // empty value.
+            string TradeType = reqData?.TradeType;
+            // A request that reads as null or has an empty TradeType is rejected before dispatch,
+            // so Func_Proc never sees a null or empty value.
             if (string.IsNullOrEmpty(TradeType))
             {
                 msgInfo = ErrorMsg.E2001("接口操作类型错误！");
