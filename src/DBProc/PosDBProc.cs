@@ -51,7 +51,7 @@ namespace PrideVex.DBProc
                 parms = new { ID = xclx, FDBH = fdbh, SKTNO = sktno, SKTNO1 = "-1" };
                 DataTable dt = CommonService.Utils.Db.DbHelper.SelectAll(sb.ToString(), parms);
                 
-                // Only the first matching row, the most specific one, is used.
+                // Only the first matching row is used.
                 if (dt != null && dt.Rows.Count > 0)
                 {
                     res = new InterfaceParam();
