@@ -52,7 +52,7 @@ namespace PrideVex.Bussiness
             try
             {
                 LogHelper.InfoInterface("接口发送 ", "[" + url + "]数据:" + data);
-                var client = new RestClient(url); ;
+                var client = new RestClient(url);
                 client.Timeout = -1;
 
 
@@ -438,7 +438,6 @@ namespace PrideVex.Bussiness
             string sign = MD5Sign(querystring, interfaceParam.Appsecret, "utf-8");
             try
             {
-                string strPostData = "";
                 string response = string.Empty;
                 string strUrl = interfaceParam.Url + "/api/v3/card/inquiry/info";//url
                 strUrl = strUrl + "?" + querystring + "&sign=" + sign + "&signType=md5";//sign
@@ -510,7 +509,6 @@ namespace PrideVex.Bussiness
             string sign = MD5Sign(querystring, interfaceParam.Appsecret, "utf-8");
             try
             {
-                string strPostData = "";
                 string response = string.Empty;
                 string strUrl = interfaceParam.Url + "/api/v3/member/simple/info";//url
                 strUrl = strUrl + "?" + querystring + "&sign=" + sign + "&signType=md5";//sign
@@ -580,7 +578,6 @@ namespace PrideVex.Bussiness
             string sign = MD5Sign(querystring, interfaceParam.Appsecret, "utf-8");
             try
             {
-                string strPostData = "";
                 string response = string.Empty;
                 string strUrl = interfaceParam.Url + "/api/v3/coupon/sn/" + PathSegment(req.couponSn);//url
                 strUrl = strUrl + "?" + querystring + "&sign=" + sign + "&signType=md5";//sign
@@ -650,7 +647,6 @@ namespace PrideVex.Bussiness
             string sign = MD5Sign(querystring, interfaceParam.Appsecret, "utf-8");
             try
             {
-                string strPostData = "";
                 string response = string.Empty;
                 //独立平台URL
                 string strUrl = interfaceParam.Url + "/api/v3/external/coupon/" + PathSegment(req.memberId) + "/coupons";//url
@@ -973,7 +969,6 @@ namespace PrideVex.Bussiness
             string sign = MD5Sign(querystring, interfaceParam.Appsecret, "utf-8");
             try
             {
-                string strPostData = "";
                 string response = string.Empty;
                 string strUrl = interfaceParam.Url + "/api/v3/external/credit/card/"+PathSegment(req.tradeNo)+"/pay/status";//url
                 strUrl = strUrl + "?" + querystring + "&sign=" + sign + "&signType=md5";//sign
@@ -1044,7 +1039,6 @@ namespace PrideVex.Bussiness
             string sign = MD5Sign(querystring, interfaceParam.Appsecret, "utf-8");
             try
             {
-                string strPostData = "";
                 string response = string.Empty;
                 string strUrl = interfaceParam.Url + "/api/v3/external/credit/card/" + PathSegment(req.cardNo) + "/info";//url
                 strUrl = strUrl + "?" + querystring + "&sign=" + sign + "&signType=md5";//sign
