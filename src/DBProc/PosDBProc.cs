@@ -32,7 +32,7 @@ namespace PrideVex.DBProc
             {
                 return true;
             }
-            int xclx = int.Parse(id);
+            int interfaceId = int.Parse(id);
             StringBuilder sb = new StringBuilder();
             try
             {
@@ -48,14 +48,14 @@ namespace PrideVex.DBProc
                 } 
                 // The store's own row comes before an all-stores row, then the till's own before an all-tills row.
                 sb.Append(" ORDER BY CASE WHEN FDBH=:FDBH THEN 0 ELSE 1 END, CASE WHEN VAL2=:SKTNO THEN 0 ELSE 1 END");
-                parms = new { ID = xclx, FDBH = fdbh, SKTNO = sktno, SKTNO1 = "-1" };
+                parms = new { ID = interfaceId, FDBH = fdbh, SKTNO = sktno, SKTNO1 = "-1" };
                 DataTable dt = CommonService.Utils.Db.DbHelper.SelectAll(sb.ToString(), parms);
                 
                 // Only the first matching row is used.
                 if (dt != null && dt.Rows.Count > 0)
                 {
                     res = new InterfaceParam();
-                    res.Id = xclx;
+                    res.Id = interfaceId;
                     res.Name = DbUtils.GetString(dt.Rows[0]["NAME"]);
                     res.Url = DbUtils.GetString(dt.Rows[0]["URL"]);
                     res.Appkey = DbUtils.GetString(dt.Rows[0]["APPKEY"]);
@@ -102,10 +102,10 @@ namespace PrideVex.DBProc
                 }
                 sb.Append(" WHERE ID= :ID");
                 parms = new { VAL1 = token, VAL2 = dateTime, ID = id };
-                int resId = DbHelper.InsertOrUpdateSqlWithTran(sb.ToString(), parms);
+                int rowCount = DbHelper.InsertOrUpdateSqlWithTran(sb.ToString(), parms);
                 // Returns true when at least one row changed. No matching id gives false, with msg
                 // left empty.
-                if (resId > 0)
+                if (rowCount > 0)
                     return true;
                 else
                     return false;
@@ -155,7 +155,7 @@ namespace PrideVex.DBProc
                     // Assigning ShortDatePattern in the same format that SaveTokenForDB writes to
                     // VAL6 gives Convert.ToDateTime a parsing hint for that format.
                     format.ShortDatePattern = "yyyy-MM-dd HH:mm:ss";
-                    var routerDateTime = System.DateTime.Now.AddHours(-1); //缓存超时时间，1个小时
+                    var cutoffDateTime = System.DateTime.Now.AddHours(-1); //缓存超时时间，1个小时
                     DateTime tokenDateTime;
                     try {
                         tokenDateTime = Convert.ToDateTime(res.Val6, format);
@@ -163,11 +163,11 @@ namespace PrideVex.DBProc
                         // An unparseable or empty VAL6 is given exactly the cutoff time. The
                         // strict greater-than check below then fails, so the token is treated as
                         // expired.
-                        tokenDateTime = routerDateTime; // 缓存转换异常
+                        tokenDateTime = cutoffDateTime; // 缓存转换异常
                     }
                     // Example: saved at 10:00 and read at 10:59 gives a hit. Read at 11:01, Val5
                     // stays unset and the caller must fetch a new token.
-                    if (!string.IsNullOrEmpty(token) && DateTime.Compare(tokenDateTime, routerDateTime) > 0) {// 时间较新的情况
+                    if (!string.IsNullOrEmpty(token) && DateTime.Compare(tokenDateTime, cutoffDateTime) > 0) {// 时间较新的情况
                             res.Val5 = token;
                     }
 
@@ -198,12 +198,11 @@ namespace PrideVex.DBProc
             try
             {
                 object parms = new object();  
-                sb.Length = 0;               
                 sb.Append(" update POS_INTERFACE set VAL5=:VAL5,VAL6=:VAL6 ");
                 sb.Append(" WHERE ID=:ID AND APPKEY=:APPKEY");
                 parms = new {  ID = 13, APPKEY = appkey , VAL5 = token, VAL6=System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") }; 
-                int type = DbHelper.InsertOrUpdateSqlWithTran(sb.ToString(), parms);
-                if (type != 1)
+                int rowCount = DbHelper.InsertOrUpdateSqlWithTran(sb.ToString(), parms);
+                if (rowCount != 1)
                     return false;
 
             }
